@@ -1,0 +1,2 @@
+// AuditRule keeps static state (proj, DateFormat, TimeFormat, bNoDetails), so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
