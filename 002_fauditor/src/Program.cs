@@ -9,6 +9,9 @@ namespace fauditor {
 			C3Settings.log.Begin("rfaud.log", ProgramName);
 
 			Console.WriteLine("{1} command line utility ({0})", C3Settings.log.asmb.Version, ProgramName);
+			FAUsettings sett = new FAUsettings();
+			AuditRule.DateFormat = sett.defDateFormat.Length > 0 ? sett.defDateFormat : C3Globals.LocalDateFormat();
+			AuditRule.TimeFormat = sett.defTimeFormat.Length > 0 ? sett.defTimeFormat : C3Globals.LocalTimeFormat();
 			foreach (string fname in args) {
 				if (File.Exists(fname)) {
 					FAUproject proj = new FAUproject();
@@ -16,7 +19,8 @@ namespace fauditor {
 					// unloadable files are skipped silently.
 					if (proj.Load(fname).Length > 0) {
 						Console.WriteLine("Project to execute: '{0}'...", fname);
-						proj.Run(null, null);
+						proj.Run(null, sett);
+						Console.WriteLine(proj.msgResult);
 					}
 				}
 			}
