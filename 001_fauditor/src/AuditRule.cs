@@ -287,8 +287,9 @@ namespace fauditor
 		private bool AddInfoToReport(string info) { return AddToReport(info, false); }
 		private bool AddErrorToReport(string err) { return AddToReport(err, true); }
 
-		public void RowErrorToReport(long iRow, string text)
+		public void RowErrorToReport(long iRow, string text, ref StringBuilder rep)
 		{
+			report = rep;
 			if (bNoDetails)
 				return;
 

@@ -351,7 +351,7 @@ namespace fauditor
 							// Broken-row messages go through the first rule, because the writer is
 							// a rule instance and needs a rule to call.
 							if ( data.rules.Count > 0 )
-								data.rules[0].RowErrorToReport(nRows,String.Format("Broken row: {0} column{1} found, {2} column{3} expected", cnt, cnt == 1 ? "" : "s", data.rules.Count, data.rules.Count == 1 ? "" : "s") );
+								data.rules[0].RowErrorToReport(nRows,String.Format("Broken row: {0} column{1} found, {2} column{3} expected", cnt, cnt == 1 ? "" : "s", data.rules.Count, data.rules.Count == 1 ? "" : "s"), ref rep );
 						}
 						else
 						{
