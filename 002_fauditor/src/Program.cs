@@ -10,8 +10,12 @@ namespace fauditor {
 
 			Console.WriteLine("{1} command line utility ({0})", C3Settings.log.asmb.Version, ProgramName);
 			FAUsettings sett = new FAUsettings();
-			AuditRule.DateFormat = sett.defDateFormat.Length > 0 ? sett.defDateFormat : C3Globals.LocalDateFormat();
-			AuditRule.TimeFormat = sett.defTimeFormat.Length > 0 ? sett.defTimeFormat : C3Globals.LocalTimeFormat();
+			if (sett.defDateFormat.Length == 0 || sett.defTimeFormat.Length == 0) {
+				sett.defDateFormat = C3Globals.LocalDateFormat();
+				sett.defTimeFormat = C3Globals.LocalTimeFormat();
+			}
+			AuditRule.DateFormat = sett.defDateFormat;
+			AuditRule.TimeFormat = sett.defTimeFormat;
 			foreach (string fname in args) {
 				if (File.Exists(fname)) {
 					FAUproject proj = new FAUproject();
