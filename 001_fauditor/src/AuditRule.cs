@@ -363,8 +363,8 @@ namespace fauditor
 					return dVal < svalue;
 				case AuditRuleType.ART_IS_DATE:
 					DateTime dt0, dt;
-					DateTime.TryParseExact(second?sValue2:sValue1, DateFormat, null, DateTimeStyles.None, out dt0);
-					DateTime.TryParseExact(value, DateFormat, null, DateTimeStyles.None, out dt);
+					DateTime.TryParseExact(second?sValue2:sValue1, DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt0);
+					DateTime.TryParseExact(value, DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
 
 					if (greater)
 						return dt > dt0;
@@ -372,8 +372,8 @@ namespace fauditor
 
 				case AuditRuleType.ART_IS_TIME:
 					DateTime dt1, tm;
-					DateTime.TryParseExact(second?sValue2:sValue1, TimeFormat, null, DateTimeStyles.None, out dt1);
-					DateTime.TryParseExact(value, TimeFormat, null, DateTimeStyles.None, out tm);
+					DateTime.TryParseExact(second?sValue2:sValue1, TimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt1);
+					DateTime.TryParseExact(value, TimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out tm);
 
 					if (greater)
 						return tm > dt1;

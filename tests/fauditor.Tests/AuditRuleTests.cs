@@ -83,6 +83,25 @@ namespace fauditor.Tests
 			hour.RuleType = (int)AuditRuleType.ART_IS_TIME;
 			Assert.Equal("Data Error, Row=2, Column='Hour': '23:30' is not a time, 'HH:MM PM' format expected\r\n",
 				Check(hour, 1, "\t11:30 PM", "\t23:30"));
+
+			// The bounds compare in the invariant culture, as the values' check does.
+			CultureInfo old = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				AuditRule.DateFormat = "MM/DD/YYYY";
+				day.Value1 = "02/01/2026";
+				Assert.Equal("Data Error, Row=1, Column='Day': '01/31/2026' is less than '02/01/2026'\r\n",
+					Check(day, 0, "01/31/2026\t", "02/15/2026\t"));
+				hour.RuleSubType = (int)AuditRuleSubtype.ART_IS_VALUE_LE;
+				hour.Value1 = "05:00 PM";
+				Assert.Equal("Data Error, Row=2, Column='Hour': '11:30 PM' is greater than '05:00 PM'\r\n",
+					Check(hour, 1, "\t11:30 AM", "\t11:30 PM"));
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = old;
+			}
 		}
 
 		[Fact]
