@@ -348,12 +348,15 @@ namespace fauditor
 
 		/// <summary>
 		/// Returns true when the value lies strictly beyond the bound in the given direction, so a
-		/// value equal to the bound passes. second selects the Value2 bound. Numbers compare dVal
-		/// with longValue or longValue2.
+		/// value equal to the bound passes. second selects the Value2 bound, and a given bound (the
+		/// linked cell) takes the place of both. Numbers compare dVal with the bound as Value1 and
+		/// Value2 show it.
 		/// </summary>
-		private bool CompareValues(string value, bool greater, bool second)
+		private bool CompareValues(string value, bool greater, bool second, string bound = null)
 		{
-			double svalue = second?longValue2:longValue;
+			double svalue = second ? (dValue2 != 0 ? dValue2 : longValue2) : (dValue != 0 ? dValue : longValue);
+			if (bound != null)
+				double.TryParse(bound, out svalue);
 
 			switch (type)
 			{
@@ -363,7 +366,7 @@ namespace fauditor
 					return dVal < svalue;
 				case AuditRuleType.ART_IS_DATE:
 					DateTime dt0, dt;
-					DateTime.TryParseExact(second?sValue2:sValue1, DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt0);
+					DateTime.TryParseExact(bound ?? (second?sValue2:sValue1), DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt0);
 					DateTime.TryParseExact(value, DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
 
 					if (greater)
@@ -372,7 +375,7 @@ namespace fauditor
 
 				case AuditRuleType.ART_IS_TIME:
 					DateTime dt1, tm;
-					DateTime.TryParseExact(second?sValue2:sValue1, TimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt1);
+					DateTime.TryParseExact(bound ?? (second?sValue2:sValue1), TimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt1);
 					DateTime.TryParseExact(value, TimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out tm);
 
 					if (greater)
@@ -404,26 +407,19 @@ namespace fauditor
 					break;
 
 				case AuditRuleSubtype.ART_IS_COL_GE:
-					// The linked cell of the current row overwrites sValue1 and becomes the bound.
-					// For numbers it is also parsed into longValue; a cell that is not a whole
-					// number gives 0.
-					sValue1 = values[linked];
-					if (type == AuditRuleType.ART_IS_NUMBER)
-						long.TryParse(sValue1, out longValue);		// for numbers only
-					if (CompareValues(value, false, false))
-						return AddErrorToReport(String.Format("'{0}' is less than column '{1}': '{2}'", value, proj.ColumnName(linked), sValue1));
+					// The linked cell of the current row is the bound; the saved Value1 is left as
+					// it is. For numbers, a cell that is not a number gives 0.
+					if (CompareValues(value, false, false, values[linked]))
+						return AddErrorToReport(String.Format("'{0}' is less than column '{1}': '{2}'", value, proj.ColumnName(linked), values[linked]));
 					if (ShowAllData)
-						AddInfoToReport(String.Format("'{0}' >= '{1}'[{2}]", value, Value1, proj.ColumnName(linked)));
+						AddInfoToReport(String.Format("'{0}' >= '{1}'[{2}]", value, values[linked], proj.ColumnName(linked)));
 					break;
 
 				case AuditRuleSubtype.ART_IS_COL_LE:
-					sValue1 = values[linked];
-					if (type == AuditRuleType.ART_IS_NUMBER)
-						long.TryParse(sValue1, out longValue);		// for numbers only
-					if (CompareValues(value, true, false))
-						return AddErrorToReport(String.Format("'{0}' is greater than column '{1}': '{2}'", value, proj.ColumnName(linked), sValue1));
+					if (CompareValues(value, true, false, values[linked]))
+						return AddErrorToReport(String.Format("'{0}' is greater than column '{1}': '{2}'", value, proj.ColumnName(linked), values[linked]));
 					if (ShowAllData)
-						AddInfoToReport(String.Format("'{0}' <= '{1}'[{2}]", value, Value1, proj.ColumnName(linked)));
+						AddInfoToReport(String.Format("'{0}' <= '{1}'[{2}]", value, values[linked], proj.ColumnName(linked)));
 					break;
 
 				case AuditRuleSubtype.ART_IS_IN_RANGE:
@@ -513,12 +509,16 @@ namespace fauditor
 				switch(type)
 				{
 					case AuditRuleType.ART_IS_NUMBER:
-						// Whole numbers go to longValue and others to dValue. Text that is not a
-						// number throws. An unchanged value returns without a change notice.
+						// Whole numbers go to longValue and clear dValue; others go to dValue. Text
+						// that is not a number throws. An unchanged value returns without a change
+						// notice.
 						if(long.TryParse(value, out lv))
 						{
-							if(longValue != lv)
+							if(longValue != lv || dValue != 0)
+							{
 								longValue = lv;
+								dValue = 0;
+							}
 							else
 								return;
 						}
@@ -573,8 +573,11 @@ namespace fauditor
 					case AuditRuleType.ART_IS_NUMBER:
 						if(long.TryParse(value, out lv))
 						{
-							if(longValue2 != lv)
+							if(longValue2 != lv || dValue2 != 0)
+							{
 								longValue2 = lv;
+								dValue2 = 0;
+							}
 							else return;
 						}
 						else

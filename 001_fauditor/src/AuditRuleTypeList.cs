@@ -96,8 +96,8 @@ namespace fauditor
 			sublist.Add(new AuditRuleTypeItem("Must be >= another column", AuditRuleSubtype.ART_IS_COL_GE));
 			sublist.Add(new AuditRuleTypeItem("Must be <= another column", AuditRuleSubtype.ART_IS_COL_LE));
 
-			// Several patterns lack ^ or $ anchors, so they can match a substring inside a longer
-			// value.
+			// The address pattern lacks ^ and $ anchors, so it can match a substring inside a
+			// longer value.
 			typelist.Add(new KnownValue("Addrress (street and home)", @"\d{1,3}.?\d{0,3}\s[a-zA-Z]{2,30}\s[a-zA-Z]{2,15}"));
 			typelist.Add(new KnownValue("HEX number", @"^[0-9A-Fa-f]+$"));
 			typelist.Add(new KnownValue("E-mail", @"^[0-9a-zA-Z_\.]+@([0-9a-zA-Z_\-]+?\.){1,2}[a-zA-Z]{2,4}$"));
@@ -105,7 +105,7 @@ namespace fauditor
 			typelist.Add(new KnownValue("Full Name", @"^^[A-Z][a-z]+ [A-Z][A-Za-z']+$"));
 			typelist.Add(new KnownValue("IP address", @"^(?:(?:25[0-5]|2[0-4]\d|[01]\d\d|\d?\d)(?(?=\.?\d)\.)){4}$"));
 			typelist.Add(new KnownValue("Last Name", @"^[A-Z][A-Za-z']+$"));
-			typelist.Add(new KnownValue("Phone (3+7 format)", @"((\(\d{3}\) ?)|(\d{3}(-)?))?\d{3}(-)?\d{4}"));
+			typelist.Add(new KnownValue("Phone (3+7 format)", @"^((\(\d{3}\) ?)|(\d{3}(-)?))?\d{3}(-)?\d{4}$"));
 			typelist.Add(new KnownValue("URL (http only)", @"^http\://[a-zA-Z0-9\-\.]+\.[a-zA-Z]{2,3}(/\S*)?$"));
 			typelist.Add(new KnownValue("ZIP code (USA)", @"^\d{5}$|^\d{5}-\d{4}$"));
 			typelist.Add(new KnownValue("ZIP code (Canada)", @"^[a-zA-Z][0-9][a-zA-Z]\s?[0-9][a-zA-Z][0-9]$"));

@@ -442,8 +442,8 @@ namespace fauditor
 
 		/// <summary>
 		/// Rebuilds the rules from the first line of the source file, giving one rule per column.
-		/// Without a header, the names become F1, F2 and so on. Columns with empty names are
-		/// dropped.
+		/// Without a header, or for a column whose header is empty, the names become F1, F2 and so
+		/// on by column number.
 		/// </summary>
 		public void ReloadColumnList(FAUsettings sett)
 		{
@@ -452,14 +452,14 @@ namespace fauditor
 			{
 				using (StreamReader sr = new StreamReader(SourceFile ) ) 
 				{
-					String line = sr.ReadLine();
+					// An empty source file reads as one empty line.
+					String line = sr.ReadLine() ?? "";
 					char[] charsToTrim = {'\r','\n'};
-					// An empty source file gives a null first line, and this throws.
 					line = line.TrimEnd(charsToTrim);
 					string[] cols = line.Split(ColSplitter());
 					for ( int i = 0; i < cols.Length; i++ )
 					{
-						string col = FileHasHeader ? cols[i]  : String.Format("F{0}",i+1);
+						string col = FileHasHeader && cols[i].Length > 0 ? cols[i]  : String.Format("F{0}",i+1);
 						AuditRule arule;
 						if ( sett.UseKnownNames ) 
 							arule = new AuditRule(col);
@@ -497,9 +497,8 @@ namespace fauditor
 			{
 				if ( xmlgen == null )
 					xmlgen = new XmlSerializer(typeof(Data));
-				 StreamWriter	sw = new StreamWriter(FileName);
-				xmlgen.Serialize(sw, data);
-				sw.Close();
+				using ( StreamWriter	sw = new StreamWriter(FileName) )
+					xmlgen.Serialize(sw, data);
 				IsUnsaved = false;
 			}
 			catch	(Exception x)
@@ -517,10 +516,9 @@ namespace fauditor
 			{
 				if ( xmlgen == null )
 					xmlgen = new XmlSerializer(typeof(Data));
-				StreamReader	sr = new	StreamReader(FileName);
 				// DTD processing and external resolution are switched off for project XML.
-				data	=	(Data)xmlgen.Deserialize(XmlReader.Create(sr, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
-				sr.Close();
+				using ( StreamReader	sr = new	StreamReader(FileName) )
+					data	=	(Data)xmlgen.Deserialize(XmlReader.Create(sr, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
 				for ( int i = 0; i < data.rules.Count; i++ )
 					data.rules[i].PropertyChanged += new PropertyChangedEventHandler(ItemChanged);
 				IsUnsaved = false;

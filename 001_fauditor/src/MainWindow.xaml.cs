@@ -121,7 +121,7 @@ namespace fauditor
 		{
 			mProgress.Visibility = Visibility.Hidden;
 			isInRun = false;
-            C3Settings.log.Write(Ready.Text = e.Cancelled ? "Cancelled" : proj.msgResult);
+            C3Settings.log.Write(Ready.Text = e.Cancelled ? "Cancelled" : e.Error != null ? e.Error.Message : proj.msgResult);
 			// Re-queries CanExecute so Run and Break update once isInRun is cleared.
 			CommandManager.InvalidateRequerySuggested();
 			if (bFirstRun)

@@ -64,6 +64,19 @@ namespace fauditor.Tests
 			Assert.Equal("Data Error, Row=1, Column='Amount': '5' is less than column 'Limit': '7'\r\n", Check(rule, 0, "5\t7", "7\t7"));
 			rule.RuleSubType = (int)AuditRuleSubtype.ART_IS_COL_LE;
 			Assert.Equal("Data Error, Row=2, Column='Amount': '8' is greater than column 'Limit': '7'\r\n", Check(rule, 0, "7\t7", "8\t7"));
+
+			// A fractional linked cell is the bound as it is, and the run leaves the saved bound alone.
+			Assert.Equal("Data Error, Row=2, Column='Amount': '7.6' is greater than column 'Limit': '7.5'\r\n", Check(rule, 0, "7.4\t7.5", "7.6\t7.5"));
+			Assert.Equal("1", rule.Value1);
+
+			// A fractional bound is compared as it is, and a whole one entered after it, even the
+			// one before it, replaces it.
+			rule.RuleSubType = (int)AuditRuleSubtype.ART_IS_VALUE_GE;
+			rule.Value1 = "2.5";
+			Assert.Equal("Data Error, Row=1, Column='Amount': '2' is less than '2.5'\r\n", Check(rule, 0, "2\t0", "3\t0"));
+			rule.Value1 = "1";
+			Assert.Equal("1", rule.Value1);
+			Assert.Equal("Data Error, Row=1, Column='Amount': '0.9' is less than '1'\r\n", Check(rule, 0, "0.9\t0", "2\t0"));
 		}
 
 		[Fact]
@@ -184,7 +197,7 @@ namespace fauditor.Tests
 		public void NewProjectTakesItsRulesFromTheSourceFile()
 		{
 			FAUproject proj = NewProject("E-mail\tZip\t\tTotal\r\n1\t2\t3\t4\r\n");
-			Assert.Equal(new[] { "E-mail", "Zip", "Total" }, new[] { proj.ColumnName(0), proj.ColumnName(1), proj.ColumnName(2) });
+			Assert.Equal("E-mail Zip F3 Total", String.Join(" ", proj.rules));
 			Assert.Equal(AuditRuleType.ART_USEFUL, proj.rules[0].type);
 			Assert.Equal("E-mail", proj.rules[0].sValue1);
 			Assert.Equal("ZIP code (USA)", proj.rules[1].sValue1);
@@ -212,6 +225,10 @@ namespace fauditor.Tests
 			proj.FileHasHeader = true;
 			proj.ReloadColumnList(sett);
 			Assert.Equal("a b,c", String.Join(" ", proj.rules));
+
+			File.WriteAllText(proj.SourceFile, "");
+			proj.ReloadColumnList(sett);
+			Assert.Equal("F1", String.Join(" ", proj.rules));
 		}
 
 		[Fact]
