@@ -201,10 +201,9 @@ namespace fauditor
 					isUnique.Add(crc_value, row);
 				else
 				{
-					long rw = isUnique[crc_value];
 					// AddToReport always returns false, so every error path makes Validate return
 					// false.
-					return AddErrorToReport(String.Format("'{0}' is not unique. Same value found in row #{1}", value, rw));
+					return AddErrorToReport(String.Format("'{0}' is not unique. Same value found in row #{1}", value, isUnique[crc_value]));
 				}
 			}
 

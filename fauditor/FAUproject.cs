@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using sca = System.Collections.ObjectModel;
 using System.Text;
 using System.IO;
 using System.Xml;
@@ -38,7 +37,7 @@ namespace fauditor
 			public bool bNeedOpenReport;
 			public FileFormats	ffFileFormat;
 			public ReportFormats	rfReportFormat;
-			public sca.ObservableCollection<AuditRule> rules = new sca.ObservableCollection<AuditRule>();
+			public ObservableCollection<AuditRule> rules = new ObservableCollection<AuditRule>();
 
 			public Data()
 			{
@@ -126,7 +125,7 @@ namespace fauditor
 			get { return data.rules.Count; }
 		}
 
-		public sca.ObservableCollection<AuditRule> rules
+		public ObservableCollection<AuditRule> rules
 		{
 			get { return data.rules; }
 		}

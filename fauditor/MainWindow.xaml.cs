@@ -180,8 +180,8 @@ namespace fauditor
         private void SelectSourceFile(object sender, RoutedEventArgs e)
         {
             OpenFileDialog fd = new OpenFileDialog();
-			// FileFormat 1 selects the CSV filter; any other value uses the text filter.
-			fd.Filter = project.FileFormat == 1 ? Properties.Resources.CSVFilter : Properties.Resources.TextFilter;
+			// The comma-separated format selects the CSV filter; any other format uses the text filter.
+			fd.Filter = project.FileFormat == (int)FAUproject.FileFormats.FF_SCV ? Properties.Resources.CSVFilter : Properties.Resources.TextFilter;
             fd.Title = "Select Source Data File";
             if (fd.ShowDialog() == true)
                 project.SourceFile = fd.FileName;
@@ -189,8 +189,7 @@ namespace fauditor
         private void SelectReportFile(object sender, RoutedEventArgs e)
         {
             SaveFileDialog fd = new SaveFileDialog();
-			FAUproject.ReportFormats fmt = project.GetReportFormat();
-			switch (fmt)
+			switch (project.GetReportFormat())
 			{
 				case FAUproject.ReportFormats.RF_HTML:	
 					fd.Filter = Properties.Resources.HtmlFilter; break;
